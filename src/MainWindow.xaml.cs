@@ -105,5 +105,13 @@ namespace WpfApplication1
             }
             return stockInfoList;
         }
+
+        private EnumerableDataSource<StockInfo> CreateCurrencyDataSource(List<StockInfo> rates)
+        {
+            EnumerableDataSource<StockInfo> ds = new EnumerableDataSource<StockInfo>(rates);
+            ds.SetXMapping(ci => dateAxis.ConvertToDouble(ci.Date));
+            ds.SetYMapping(ci => ci.Rate);
+            return ds;
+        }
     }
 }
