@@ -82,6 +82,8 @@ namespace WpfApplication1
             // The reader is walked only to count the rows in arb; n sets the offset of the next
             // query.
             foreach (DbDataRecord r in rdr1) n++;
+            rdr1.Dispose();
+            cmd1.Dispose();
 
             // In "LIMIT a,b" SQLite reads a as the offset and b as the row count. With n = 350
             // this skips 150 rows and returns the last 200 by date. With n below 200 the offset is
@@ -103,6 +105,8 @@ namespace WpfApplication1
                     Rate = x
                 });
             }
+            rdr.Dispose();
+            cmd.Dispose();
             return stockInfoList;
         }
 
