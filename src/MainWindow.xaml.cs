@@ -31,7 +31,7 @@ namespace WpfApplication1
             // Ticks run on the UI thread and the first comes five seconds after Start. By then the
             // constructor has finished and the connection is open.
             DispatcherTimer dispatcherTimer = new DispatcherTimer();
-            dispatcherTimer.Tick += new EventHandler(timerTick_Chart);
+            dispatcherTimer.Tick += timerTick_Chart;
             dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 5);
             dispatcherTimer.Start();
             // On first run the database file and the arb table are created before any read.
