@@ -97,12 +97,10 @@ namespace WpfApplication1
                 string st = r[instr].ToString();
                 // The date column must hold text in exactly this fixed-width format, or ParseExact
                 // throws. The same fixed width makes ORDER BY on the text sort in time order.
-                DateTime d = DateTime.ParseExact((string)r["date"], format, null);
-                double x = Convert.ToDouble(st);
                 stockInfoList.Add(new StockInfo
                 {
-                    Date = d,
-                    Rate = x
+                    Date = DateTime.ParseExact((string)r["date"], format, null),
+                    Rate = Convert.ToDouble(st)
                 });
             }
             rdr.Dispose();
